@@ -79,6 +79,10 @@ public class Titan : MonoBehaviour
 
     public void Hitted()
     {
+        if (hitted)
+        {
+            return;
+        }
         if (player.showEffects)
         {
             bloodEffects[0].Play();
@@ -102,8 +106,6 @@ public class Titan : MonoBehaviour
 
         mainCanvas.RefreshKillNumText();
 
-        // Nothing in this class reads hitted, so a second call runs every effect and the kill
-        // count again.
         hitted = true;
         player.enabled = true;
 

@@ -103,5 +103,6 @@ public class Muscle
 
     public void ActiveMuscle()
     {
+        bone.MoveRotation(Quaternion.Lerp(bone.rotation, Quaternion.Euler(restRotation), force * Time.deltaTime));
     }
 }
