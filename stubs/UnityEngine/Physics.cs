@@ -58,10 +58,17 @@ namespace UnityEngine
     {
         public Vector3 center, size = Vector3.one;
 
-        internal float Min(int i) => transform.Point(center)[i] - Mathf.Abs(transform.lossyScale[i] * size[i]) / 2;
-        internal float Max(int i) => transform.Point(center)[i] + Mathf.Abs(transform.lossyScale[i] * size[i]) / 2;
+        internal Vector3 min, max;
 
-        internal bool Overlaps(BoxCollider other) => Enumerable.Range(0, 3).All(i => Min(i) < other.Max(i) - 1e-4f && other.Min(i) < Max(i) - 1e-4f);
+        internal void Bound()
+        {
+            Vector3 c = transform.Point(center), half = Vector3.Scale(transform.lossyScale, size) / 2;
+            half = new Vector3(Mathf.Abs(half.x), Mathf.Abs(half.y), Mathf.Abs(half.z));
+            min = c - half;
+            max = c + half;
+        }
+
+        internal bool Overlaps(BoxCollider other) => Enumerable.Range(0, 3).All(i => min[i] < other.max[i] - 1e-4f && other.min[i] < max[i] - 1e-4f);
 
         internal float Cast(Ray ray)
         {
@@ -71,13 +78,13 @@ namespace UnityEngine
                 float o = ray.origin[i], d = ray.direction[i];
                 if (Mathf.Abs(d) < 1e-6f)
                 {
-                    if (o < Min(i) || o > Max(i))
+                    if (o < min[i] || o > max[i])
                     {
                         return float.MaxValue;
                     }
                     continue;
                 }
-                float a = (Min(i) - o) / d, b = (Max(i) - o) / d;
+                float a = (min[i] - o) / d, b = (max[i] - o) / d;
                 near = System.Math.Max(near, System.Math.Min(a, b));
                 far = System.Math.Min(far, System.Math.Max(a, b));
             }
@@ -107,7 +114,7 @@ namespace UnityEngine
         {
             hitInfo = new RaycastHit();
             float best = maxDistance;
-            foreach (var c in Object.FindObjectsOfType<BoxCollider>().Where(c => (layerMask & 1 << c.gameObject.layer) != 0))
+            foreach (var c in Colliders().Where(c => (layerMask & 1 << c.gameObject.layer) != 0))
             {
                 float d = c.Cast(ray);
                 if (d <= best)
@@ -119,9 +126,19 @@ namespace UnityEngine
             return hitInfo.collider;
         }
 
-        internal static void Step()
+        static BoxCollider[] Colliders()
         {
             var colliders = Object.FindObjectsOfType<BoxCollider>();
+            foreach (var c in colliders)
+            {
+                c.Bound();
+            }
+            return colliders;
+        }
+
+        internal static void Step()
+        {
+            var colliders = Colliders();
             var solids = colliders.Where(c => !c.isTrigger && !c.GetComponent<Rigidbody>()).ToList();
             foreach (var body in Object.FindObjectsOfType<Rigidbody>())
             {
@@ -139,15 +156,25 @@ namespace UnityEngine
                     Vector3 move = Vector3.zero;
                     move[i] = body.velocity[i] * 0.02f;
                     body.transform.position += move;
-                    foreach (var solid in solids.Where(s => box && !box.isTrigger && box.Overlaps(s)))
+                    if (!box || box.isTrigger)
+                    {
+                        continue;
+                    }
+                    box.Bound();
+                    foreach (var solid in solids.Where(box.Overlaps))
                     {
                         Vector3 push = Vector3.zero, velocity = body.velocity;
-                        push[i] = move[i] > 0 ? solid.Min(i) - box.Max(i) : solid.Max(i) - box.Min(i);
+                        push[i] = move[i] > 0 ? solid.min[i] - box.max[i] : solid.max[i] - box.min[i];
                         velocity[i] = 0;
                         body.transform.position += push;
                         body.velocity = velocity;
+                        box.Bound();
                     }
                 }
+            }
+            foreach (var c in colliders)
+            {
+                c.Bound();
             }
             var now = new HashSet<(Collider, Collider)>();
             foreach (var trigger in colliders.Where(c => c.isTrigger))
