@@ -49,12 +49,14 @@ public static class Program
                     Console.WriteLine(Status());
                     break;
                 case "press":
-                    pressed.Add(Enum.Parse<KeyCode>(words[1]));
-                    Input.SetKey(Enum.Parse<KeyCode>(words[1]), true);
-                    break;
                 case "hold":
                 case "release":
-                    Input.SetKey(Enum.Parse<KeyCode>(words[1]), words[0] == "hold");
+                    var key = Enum.Parse<KeyCode>(words[1]);
+                    if (words[0] == "press")
+                    {
+                        pressed.Add(key);
+                    }
+                    Input.SetKey(key, words[0] != "release");
                     break;
                 case "click" when words[1] == "ResrartButtonClick":
                     if (canvas.gameOverPanel.activeSelf)
