@@ -32,7 +32,7 @@ public class MainCam : MonoBehaviour
         transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(lookAtPos - transform.position), 0.1f);
         if (shakeTimer > 0)
         {
-            shakeTimer -= Time.deltaTime;
+            shakeTimer = Mathf.Max(shakeTimer - Time.deltaTime, 0);
         }
     }
 

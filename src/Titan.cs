@@ -44,9 +44,12 @@ public class Titan : MonoBehaviour
             Destroy(gameObject);
 
         // Titans the player has already passed never take the target, so they cannot steal it back
-        // from one ahead.
+        // from one ahead, and hide their neck circle.
         if (transform.position.x < player.transform.position.x)
+        {
+            neckCircleVisual.SetActive(false);
             return;
+        }
 
         if (Vector3.Distance(player.transform.position, neckPos.position) < 20)
         {
