@@ -22,10 +22,9 @@ public class Titan : MonoBehaviour
         mainCanvas = FindObjectOfType<MainCanvas>();
         audioManager = FindObjectOfType<AudioManager>();
 
-        SoftJointLimit joint = new SoftJointLimit();
         // SoftJointLimit is a struct, so the copy must be edited and assigned back; changing the
         // copy alone leaves the joint untouched.
-        joint = rightArm.lowTwistLimit;
+        SoftJointLimit joint = rightArm.lowTwistLimit;
         // Each titan gets its own arm twist limit, an integer from 30 to 149 degrees, since the
         // int overload of Random.Range excludes the upper bound.
         joint.limit = Random.Range(30, 150);
